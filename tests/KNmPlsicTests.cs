@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
@@ -29,11 +28,11 @@ public class KNmPlsicTests : IDisposable
         host.Abort();
     }
 
-    int Login(string password)
+    void Login()
     {
         object dataOut;
         string error;
-        return client.ProgramLogin(new object[] { "ana", password }, out dataOut, out error);
+        client.ProgramLogin(new object[] { "ana", "clave" }, out dataOut, out error);
     }
 
     void RestartServer()
@@ -66,7 +65,7 @@ public class KNmPlsicTests : IDisposable
     [Fact]
     public void ProviderDataGoesThroughTheAppServerMethods()
     {
-        Login("clave");
+        Login();
         int errors, recsOut;
         object owner = null, param = DBNull.Value;
         Assert.Equal(DBNull.Value, client.AS_ApplyUpdates("Personas", Packet("1;Ana", "2;Luis", "3;Eva"), -1, out errors, ref owner));
@@ -90,7 +89,7 @@ public class KNmPlsicTests : IDisposable
     [Fact]
     public void ServerDateGenericAndProgramCalls()
     {
-        Login("clave");
+        Login();
         Assert.True((DateTime.Now - client.BuscarFechaServidor()).Duration() < TimeSpan.FromMinutes(1));
         object dataOut;
         Assert.Equal(1, client.Generic(DBNull.Value, out dataOut));
@@ -107,7 +106,7 @@ public class KNmPlsicTests : IDisposable
     [Fact]
     public void SqlAndBatchProcessing()
     {
-        Login("clave");
+        Login();
         object dataOut;
         string error;
         Assert.Equal(0, client.EjecutarSQL(new object[] { "update t set a = 1" }, out dataOut, out error));
@@ -133,7 +132,7 @@ public class KNmPlsicTests : IDisposable
     [Fact]
     public void LostConnectionIsHandledAsEachMethodSays()
     {
-        Login("clave");
+        Login();
         object dataOut;
         string error;
 
@@ -146,7 +145,7 @@ public class KNmPlsicTests : IDisposable
         Assert.EndsWith("por favor ingrese nuevamente", ex.Message);
 
         client.Set_Appserver("localhost", port.ToString());
-        Login("clave");
+        Login();
         RestartServer();
         Assert.Equal(0, client.Procesar(new object[] { "nomina" }, out dataOut, out error));
         Assert.Equal(0, dataOut);
@@ -156,7 +155,7 @@ public class KNmPlsicTests : IDisposable
     [Fact]
     public void DisposeClosesTheChannel()
     {
-        Login("clave");
+        Login();
         client.Dispose();
         object dataOut;
         Assert.Throws<COMException>(() => client.Generic(new object[] { "a" }, out dataOut));
