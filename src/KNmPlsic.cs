@@ -44,8 +44,9 @@ namespace KNmPlsicBD
 
 
         /// <summary>
-        /// Sends the client's pending changes to the named provider. On connection loss or timeout
-        /// it reconnects, logs in again and resends the same Delta once.
+        /// Sends the client's pending changes to the named provider. On connection loss it
+        /// reconnects, logs in again and resends the same Delta once; on a timeout it reconnects and
+        /// logs in again, but reports the inactivity message instead of resending.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -85,15 +86,9 @@ namespace KNmPlsicBD
             }
             catch (TimeoutException poly)
             {
+                // The server may already have applied the Delta, so it is not resent.
                 InicializaServer();
-                object t = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (t == null)
-                {
-                    return DBNull.Value;
-                }
-
-                return t;
-
+                throw new COMException(poly.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -684,14 +679,9 @@ namespace KNmPlsicBD
             }
             catch (TimeoutException poly)
             {
+                // The server may already have run the statement, so it is not resent.
                 InicializaServer();
-                object[] pArrayIN = (object[])pDataIN;
-                object[] data_out;
-
-                int reto = com.EjecutarSQL(pArrayIN, out data_out, out pStError);
-                pDataOUT = data_out;
-
-                return reto;
+                throw new COMException(poly.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -825,12 +815,16 @@ namespace KNmPlsicBD
 
         /// <summary>
         /// Stores the two endpoint values for later reconnects and replaces the channel. The
-        /// previous channel is not closed here.
+        /// previous channel is aborted first.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                ((System.ServiceModel.IClientChannel)com).Abort();
+            }
 
             // The proxy's Channel is used directly as the service interface. Dispose casts it to
             // IClientChannel, so it must stay a WCF client channel.

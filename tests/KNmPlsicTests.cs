@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Text;
@@ -39,6 +40,12 @@ public class KNmPlsicTests : IDisposable
     {
         host.Close();
         host = AppServer.AppServer.Open(port);
+    }
+
+    void ShortTimeout()
+    {
+        var channel = (IContextChannel)typeof(KNmPlsic).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
+        channel.OperationTimeout = TimeSpan.FromMilliseconds(500);
     }
 
     static byte[] Packet(params string[] lines)
@@ -136,9 +143,19 @@ public class KNmPlsicTests : IDisposable
         object dataOut;
         string error;
 
+        int errors, recsOut;
+        object owner = null, param = "";
+
         RestartServer();
-        Assert.Equal(0, client.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
-        Assert.Equal(new object[] { "select 1" }, (object[])dataOut);
+        Assert.Equal("", Text(client.AS_GetRecords("Vacio", -1, out recsOut, 0, "", ref param, ref owner)));
+
+        AppServer.AppServer.ReplyDelay = 2000;
+        ShortTimeout();
+        Assert.Throws<COMException>(() => client.AS_ApplyUpdates("Pendientes", Packet("1;Ana"), -1, out errors, ref owner));
+        ShortTimeout();
+        Assert.Throws<COMException>(() => client.EjecutarSQL(new object[] { "update t set a = 1" }, out dataOut, out error));
+        AppServer.AppServer.ReplyDelay = 0;
+        Assert.Equal("1;Ana", Text(client.AS_GetRecords("Pendientes", -1, out recsOut, 0, "", ref param, ref owner)));
 
         RestartServer();
         var ex = Assert.Throws<COMException>(() => client.Generic(new object[] { "a" }, out dataOut));

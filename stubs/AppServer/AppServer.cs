@@ -18,6 +18,8 @@ namespace AppServer
         static readonly Dictionary<string, List<string>> Providers = new Dictionary<string, List<string>>();
         static readonly Dictionary<string, object> ProviderParams = new Dictionary<string, object>();
         static int processes;
+        // A test sets this to hold the reply of AS_ApplyUpdates and EjecutarSQL after the work is done.
+        public static int ReplyDelay;
         string user;
 
         public static ServiceHost Open(int port)
@@ -65,6 +67,7 @@ namespace AppServer
             var records = Records(ProviderName);
             lock (Providers) records.AddRange(Lines(Delta));
             ErrorCount = 0;
+            Thread.Sleep(ReplyDelay);
             return null;
         }
 
@@ -167,6 +170,7 @@ namespace AppServer
                 pStError = "El texto SQL está vacío";
                 return 1;
             }
+            Thread.Sleep(ReplyDelay);
             return 0;
         }
 
