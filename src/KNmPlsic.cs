@@ -70,7 +70,7 @@ namespace KNmPlsicBD
                 // reconnect and replay instead of reaching the caller.
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException poly)
+            catch (CommunicationException)
             {
                 // Reconnect and retry once. A second CommunicationException or TimeoutException
                 // from the retry is not caught by the sibling handlers and reaches the COM caller
@@ -84,11 +84,11 @@ namespace KNmPlsicBD
 
                 return t;
             }
-            catch (TimeoutException poly)
+            catch (TimeoutException ex)
             {
                 // The server may already have applied the Delta, so it is not resent.
                 InicializaServer();
-                throw new COMException(poly.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -145,7 +145,7 @@ namespace KNmPlsicBD
                 throw new COMException(ex.Message);
 
             }
-            catch (CommunicationException poly)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object Demo = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pparam, ref OwnerData);
@@ -153,7 +153,7 @@ namespace KNmPlsicBD
                 Params = "";
                 return Demo;
             }
-            catch (TimeoutException poly)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object Demo = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pparam, ref OwnerData);
@@ -199,7 +199,7 @@ namespace KNmPlsicBD
 
 
             }
-            catch (CommunicationException poly)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object Demo = com.AS_DataRequest(ProviderName, dat);
@@ -233,7 +233,7 @@ namespace KNmPlsicBD
                 throw new COMException(ex.Message);
 
             }
-            catch (CommunicationException Poly)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object Demo = com.AS_GetProviderNames();
@@ -267,7 +267,7 @@ namespace KNmPlsicBD
 
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException Poly)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object Demo = com.AS_GetParams(ProviderName, ref OwnerData);
@@ -297,7 +297,7 @@ namespace KNmPlsicBD
 
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException Poly)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object Demo = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
@@ -379,23 +379,23 @@ namespace KNmPlsicBD
                 throw new COMException(ex.Message);
 
             }
-            catch (CommunicationException Poly)
+            catch (CommunicationException ex)
             {
 
                 // A transport failure is not thrown. It comes back as return value 0, with the
                 // output set to the integer 0 rather than an array and the message placed in
                 // p_txtError.
                 p_data_out = 0;
-                p_txtError = Poly.Message;
+                p_txtError = ex.Message;
                 return 0;
 
             }
-            catch (TimeoutException Poly)
+            catch (TimeoutException ex)
             {
 
 
                 p_data_out = 0;
-                p_txtError = Poly.Message;
+                p_txtError = ex.Message;
                 return 0;
             }
             catch (Exception ex)
@@ -440,18 +440,18 @@ namespace KNmPlsicBD
                 throw new COMException(ex.Message);
 
             }
-            catch (CommunicationException Poly)
+            catch (CommunicationException ex)
             {
                 // Not retried, because the outcome of the first call is unknown once the
                 // connection drops. Whatever the original message was, the caller sees the fixed
                 // inactivity message.
-                throw new COMException(Poly.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + Message);
 
 
             }
-            catch (TimeoutException Poly)
+            catch (TimeoutException ex)
             {
-                throw new COMException(Poly.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + Message);
 
             }
             catch (Exception ex)
@@ -476,17 +476,17 @@ namespace KNmPlsicBD
                 throw new COMException(ex.Message);
 
             }
-            catch (CommunicationException Poly)
+            catch (CommunicationException ex)
             {
 
-                throw new COMException(Poly.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + Message);
 
 
             }
-            catch (TimeoutException Poly)
+            catch (TimeoutException ex)
             {
 
-                throw new COMException(Poly.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + Message);
 
             }
             catch (Exception ex)
@@ -511,16 +511,16 @@ namespace KNmPlsicBD
                 throw new COMException(ex.Message);
 
             }
-            catch (CommunicationException Poly)
+            catch (CommunicationException ex)
             {
-                throw new COMException(Poly.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + Message);
 
 
             }
-            catch (TimeoutException Poly)
+            catch (TimeoutException ex)
             {
 
-                throw new COMException(Poly.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + Message);
 
             }
             catch (Exception ex)
@@ -550,17 +550,17 @@ namespace KNmPlsicBD
                 throw new COMException(ex.Message);
 
             }
-            catch (CommunicationException Poly)
+            catch (CommunicationException ex)
             {
 
-                throw new COMException(Poly.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + Message);
 
 
             }
-            catch (TimeoutException Poly)
+            catch (TimeoutException ex)
             {
 
-                throw new COMException(Poly.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + Message);
 
             }
             catch (Exception ex)
@@ -587,17 +587,17 @@ namespace KNmPlsicBD
                 throw new COMException(ex.Message);
 
             }
-            catch (CommunicationException Poly)
+            catch (CommunicationException ex)
             {
 
-                throw new COMException(Poly.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + Message);
 
 
             }
-            catch (TimeoutException Poly)
+            catch (TimeoutException ex)
             {
 
-                throw new COMException(Poly.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + Message);
 
             }
             catch (Exception ex)
@@ -622,17 +622,17 @@ namespace KNmPlsicBD
                 throw new COMException(ex.Message);
 
             }
-            catch (CommunicationException Poly)
+            catch (CommunicationException ex)
             {
 
-                throw new COMException(Poly.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + Message);
 
 
             }
-            catch (TimeoutException Poly)
+            catch (TimeoutException ex)
             {
 
-                throw new COMException(Poly.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + Message);
 
             }
             catch (Exception ex)
@@ -665,7 +665,7 @@ namespace KNmPlsicBD
                 throw new COMException(ex.Message);
 
             }
-            catch (CommunicationException poly)
+            catch (CommunicationException)
             {
                 // Retries the same SQL once after logging in again. If the first attempt did reach
                 // the server before the connection failed, the statement can run twice.
@@ -677,11 +677,11 @@ namespace KNmPlsicBD
 
                 return reto;
             }
-            catch (TimeoutException poly)
+            catch (TimeoutException ex)
             {
                 // The server may already have run the statement, so it is not resent.
                 InicializaServer();
-                throw new COMException(poly.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -708,23 +708,23 @@ namespace KNmPlsicBD
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException Poly)
+            catch (CommunicationException ex)
             {
 
 
                 // Batch processing is never retried after a transport failure. It reports 0 with
                 // the exception message instead of throwing, in the same way as ProgramLogin.
                 pDataOut = 0;
-                pStError = Poly.Message;
+                pStError = ex.Message;
                 return 0;
 
 
             }
-            catch (TimeoutException Poly)
+            catch (TimeoutException ex)
             {
 
                 pDataOut = 0;
-                pStError = Poly.Message;
+                pStError = ex.Message;
                 return 0;
 
 
@@ -757,7 +757,7 @@ namespace KNmPlsicBD
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException poly)
+            catch (CommunicationException)
             {
                 // Progress queries are repeated after reconnecting, unlike Procesar, which reports
                 // the failure.
@@ -771,7 +771,7 @@ namespace KNmPlsicBD
                 pDataOut = data_out;
                 return r;
             }
-            catch (TimeoutException poly)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object[] pArrayIN = (object[])pDataIn;
