@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 
-using System.Security.Cryptography;
 using Midas;
 using KactusDiscovery;
 
@@ -421,10 +420,9 @@ namespace KNmPlsicBD
 
             try
             {
-                object[] data_in = arr;
                 object[] data_out;
 
-                int Demo = com.Generic(data_in, out data_out);
+                int Demo = com.Generic(arr, out data_out);
 
                 pDataOUT = data_out;
 
