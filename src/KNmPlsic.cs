@@ -30,8 +30,8 @@ namespace KNmPlsicBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         //EMPIEZAN LAS FUNCIONES PARA EL COM
         //------------------------------------------------------
@@ -800,7 +800,7 @@ namespace KNmPlsicBD
             // replayed with the last login input, because the service contract requires a session
             // and a new channel starts without one. Before any Set_Appserver and ProgramLogin have
             // run, both stored values are null.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // ProgramLogin returning 1 is treated as a failed re-login; the error text it filled
             // in becomes the COMException message, so the caller never sees a half-restored
             // session.
@@ -817,8 +817,8 @@ namespace KNmPlsicBD
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = valueA;
+            g_port = valueB;
             if (com != null)
             {
                 ((System.ServiceModel.IClientChannel)com).Abort();
