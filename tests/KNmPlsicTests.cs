@@ -26,7 +26,7 @@ public class KNmPlsicTests : IDisposable
 
     public void Dispose()
     {
-        host.Abort();
+        host.Close();
     }
 
     void Login()
